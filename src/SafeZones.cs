@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Static registry of safe zones.
+/// </summary>
+public class SafeZones : MonoBehaviour {
+
+    /// <summary>
+    /// Static, so entries stay across scene loads unless they are removed.
+    /// </summary>
+    public static List<SafeZone> _safeZonesInWorld = new List<SafeZone>();
+
+    public static void RegisterToy(SafeZone zone)
+    {
+        _safeZonesInWorld.Add(zone);
+    }
+
+    public static void DeregisterToy(SafeZone zone)
+    {
+        _safeZonesInWorld.Remove(zone);
+    }
+}
