@@ -1,8 +1,17 @@
 using UnityEngine;
 
 /// <summary>
-/// Marker component; a trigger with it counts as a safe area.
+/// Marker component; a trigger with it counts as a safe area. It registers in SafeZones while it lives.
 /// </summary>
 public class SafeZone : MonoBehaviour
 {
+    void Start()
+    {
+        SafeZones.RegisterToy(this);
+    }
+
+    void OnDestroy()
+    {
+        SafeZones.DeregisterToy(this);
+    }
 }
