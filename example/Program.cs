@@ -59,13 +59,13 @@ public static class Program
         }
         else if (scene == "MainMockupScene")
         {
-            PlayerMovementScript player = Object.FindObjectsOfType<PlayerMovementScript>()[0];
+            PlayerMovementScript player = PlayerMovementScript.player;
             AudioSource music = Object.FindObjectsOfType<AudioSource>()
                 .FirstOrDefault(s => s.gameObject == AudioManager.Instance.gameObject && s.isPlaying && s.volume == 1f);
             status += $" | player {player.transform.position} health {player.health}"
                 + " | toys " + string.Join(", ", Object.FindObjectsOfType<Toy>().Select(t => t.currentToyState))
                 + " | follow toy " + GameObject.Find("FollowToy").transform.position
-                + " | cat " + Object.FindObjectsOfType<catScript>()[0].currentCatState
+                + " | cat " + catScript.Instance.currentCatState
                 + " | music " + music?.clip.name;
         }
         return status + " | sounds: " + Sounds();
