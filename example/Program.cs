@@ -38,7 +38,7 @@ public static class Program
                 // OBJECT METHOD [N]: a button's click or an animation event, then a frame.
                 GameObject target = GameObject.Find(words[0]);
                 if (target == null) { Console.WriteLine($"no object named {words[0]} in this scene"); }
-                target?.SendMessage(words[1], words.Length == 3 ? int.Parse(words[2]) : null);
+                else { target.SendMessage(words[1], words.Length == 3 ? int.Parse(words[2]) : null); }
                 Engine.Frame(FrameTime);
             }
             else

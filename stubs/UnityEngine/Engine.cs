@@ -40,9 +40,10 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             var resuming = _coroutines.ToList();
-            foreach (MonoBehaviour behaviour in unawoken.ToList())
+            List<MonoBehaviour> waking = unawoken.ToList();
+            unawoken.Clear();
+            foreach (MonoBehaviour behaviour in waking)
             {
-                unawoken.Remove(behaviour);
                 behaviour.awake = true;
                 if (!behaviour.gameObject.dying) { Call(behaviour, "Awake"); }
             }
