@@ -122,11 +122,12 @@ public class AudioManager : MonoBehaviour
 
     /// <summary>
     /// The four music tracks keep playing and switching only swaps their volumes, so they stay in
-    /// sync.
+    /// sync. Only a change of track stops the loop source, so setting the same track each frame
+    /// leaves a loop playing.
     /// </summary>
     public void PlayMusicPatrol()
     {
-        _audioSourceLoop.Stop();
+        if (_audioSourcePatrol.volume < 1.0f) { _audioSourceLoop.Stop(); }
         _audioSourceTitle.volume = 0.0f;
         _audioSourcePatrol.volume = 1.0f;
         _audioSourceAlert.volume = 0.0f;
@@ -135,7 +136,7 @@ public class AudioManager : MonoBehaviour
     }
     public void PlayMusicAlert()
     {
-        _audioSourceLoop.Stop();
+        if (_audioSourceAlert.volume < 1.0f) { _audioSourceLoop.Stop(); }
         _audioSourceTitle.volume = 0.0f;
         _audioSourcePatrol.volume = 0.0f;
         _audioSourceAlert.volume = 1.0f;
@@ -143,7 +144,7 @@ public class AudioManager : MonoBehaviour
     }
     public void PlayMusicChase()
     {
-        _audioSourceLoop.Stop();
+        if (_audioSourceChase.volume < 1.0f) { _audioSourceLoop.Stop(); }
         _audioSourceTitle.volume = 0.0f;
         _audioSourcePatrol.volume = 0.0f;
         _audioSourceAlert.volume = 0.0f;
@@ -151,7 +152,7 @@ public class AudioManager : MonoBehaviour
     }
     public void PlayMusicTitle()
     {
-        _audioSourceLoop.Stop();
+        if (_audioSourceTitle.volume < 1.0f) { _audioSourceLoop.Stop(); }
         _audioSourceTitle.volume = 1.0f;
         _audioSourcePatrol.volume = 0.0f;
         _audioSourceAlert.volume = 0.0f;

@@ -133,6 +133,7 @@ public class JobTests
         AudioSource loopSource = Field<AudioSource>(manager, "_audioSourceLoop"), ui = Field<AudioSource>(manager, "_audioSourceUI");
 
         manager.gameObject.SendMessage("TestAudio");
+        Frames(1);
         Assert.True(loopSource.isPlaying && loopSource.loop);
         Assert.Equal(("Loop", 0.7f), (loopSource.clip.name, loopSource.volume));
 
