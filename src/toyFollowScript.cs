@@ -28,9 +28,7 @@ public class toyFollowScript : MonoBehaviour
     // Update is called once per frame
     void Update() {
         if (following) {
-            // The step uses fixedDeltaTime even though this runs in Update, so speed depends on
-            // frame rate.
-            Vector3 moveToMe = Vector3.MoveTowards(this.transform.position, player.position, speed * Time.fixedDeltaTime);
+            Vector3 moveToMe = Vector3.MoveTowards(this.transform.position, player.position, speed * Time.deltaTime);
             rb.MovePosition(moveToMe);
         }
     }

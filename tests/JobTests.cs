@@ -18,11 +18,11 @@ public class JobTests
     private static string Scene => SceneManager.GetActiveScene().name;
     private static GameObject Player => GameObject.Find("Player");
 
-    private static void Frames(int count, float horizontal = 0f, float vertical = 0f)
+    private static void Frames(int count, float horizontal = 0f, float vertical = 0f, float time = Program.FrameTime)
     {
         Input.axes["Horizontal"] = horizontal;
         Input.axes["Vertical"] = vertical;
-        for (int i = 0; i < count; i++) { Engine.Frame(Program.FrameTime); }
+        for (int i = 0; i < count; i++) { Engine.Frame(time); }
     }
 
     private static int FramesUntil(Func<bool> done)
@@ -351,6 +351,10 @@ public class JobTests
         Input.keysDown.Add(KeyCode.Space);
         Frames(1);
         Frames(10, 0f, 1f);
+        // Its speed is per second, so a longer frame moves it further.
+        float lagging = toy.position.z;
+        Frames(1, time: 0.05f);
+        Assert.Equal(lagging + 0.75f, toy.position.z, 3);
         Frames(10);
         Assert.Equal(1f, toy.position.z, 3);
 

@@ -173,7 +173,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float fixedDeltaTime => 0.02f;
     }
 
     // The host sets the axes and the keys pressed for the frame; a key is down only in that frame.
