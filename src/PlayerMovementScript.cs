@@ -68,9 +68,8 @@ public class PlayerMovementScript : MonoBehaviour
 
     public void Attacked(Vector3 attacker)
     {
-        // Points from the player toward the attacker, so the force pulls toward the attacker, not
-        // away.
-        Vector3 pushback = (attacker - transform.position).normalized;
+        // Points from the attacker to the player, so the force pushes the player away.
+        Vector3 pushback = (transform.position - attacker).normalized;
         pushback.y = 0f;
         pushback *= UnityEngine.Random.Range(pushbackMin, pushbackMax);
         // Needs a Rigidbody attached to the controller. With pushback between 2 and 8 and an

@@ -241,7 +241,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_PlayerMovesAtItsSpeedAndIsKnockedTowardTheAttacker()
+    public void Job08_PlayerMovesAtItsSpeedAndIsKnockedAwayFromTheAttacker()
     {
         StartMain();
         Frames(10, 1f, 1f);
@@ -252,7 +252,7 @@ public class JobTests
         PlayerMovementScript.player.Attacked(position + new Vector3(0f, 0f, -5f));
         Vector3 velocity = Player.GetComponent<Rigidbody>().velocity;
         Assert.Equal((0f, 4f), (velocity.x, velocity.y));
-        Assert.InRange(velocity.z, -32f, -8f);
+        Assert.InRange(velocity.z, 8f, 32f);
     }
 
     [Fact]
