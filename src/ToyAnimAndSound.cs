@@ -58,8 +58,8 @@ public class ToyAnimAndSound : MonoBehaviour
             Vector3 sp = _startingPosition;
             sp.y = _startingPosition.y + _jumpCurve.Evaluate(_jumpTimer) * _jumpHeight;
             _sprite.gameObject.transform.localPosition = sp;
-            // Steps toward 1.1 so the timer passes 1, which ends the hop.
-            _jumpTimer = Mathf.MoveTowards(_jumpTimer, 1.1f, Time.deltaTime);
+            // Steps toward 1.1 so the timer passes 1, which ends the hop after _jumpDuration seconds.
+            _jumpTimer = Mathf.MoveTowards(_jumpTimer, 1.1f, Time.deltaTime / _jumpDuration);
         } else
         {
             // While following, each hop restarts straight away and sounds again; once following
