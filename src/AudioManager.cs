@@ -99,14 +99,14 @@ public class AudioManager : MonoBehaviour
         }
         else
         {
-            float y = UnityEngine.Random.Range(audio.volumeMin, audio.volumeMax);
+            float volume = UnityEngine.Random.Range(audio.volumeMin, audio.volumeMax);
 
             // Pitch is set on the shared UI source, so it also changes any one-shot still playing
             // there.
-            float x = audio.useRandomPitch ? UnityEngine.Random.Range(audio.pitchMin, audio.pitchMax) : 1f;
-            this._audioSourceUI.pitch = x;
+            float pitch = audio.useRandomPitch ? UnityEngine.Random.Range(audio.pitchMin, audio.pitchMax) : 1f;
+            _audioSourceUI.pitch = pitch;
             // Always plays the first clip, unlike randomClip, so the list must not be empty.
-            this._audioSourceUI.PlayOneShot(audio.clips[0], y);
+            _audioSourceUI.PlayOneShot(audio.clips[0], volume);
         }
     }
 
