@@ -7,11 +7,11 @@ public class SafeZone : MonoBehaviour
 {
     void Start()
     {
-        SafeZones.RegisterToy(this);
+        SafeZones.RegisterSafeZone(this);
     }
 
     void OnDestroy()
     {
-        SafeZones.DeregisterToy(this);
+        SafeZones.DeregisterSafeZone(this);
     }
 }

@@ -11,12 +11,12 @@ public class SafeZones : MonoBehaviour {
     /// </summary>
     public static List<SafeZone> _safeZonesInWorld = new List<SafeZone>();
 
-    public static void RegisterToy(SafeZone zone)
+    public static void RegisterSafeZone(SafeZone zone)
     {
         _safeZonesInWorld.Add(zone);
     }
 
-    public static void DeregisterToy(SafeZone zone)
+    public static void DeregisterSafeZone(SafeZone zone)
     {
         _safeZonesInWorld.Remove(zone);
     }
