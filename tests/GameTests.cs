@@ -11,9 +11,9 @@ using Object = UnityEngine.Object;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of shared/JOBS.md, on the example's scenes and the stand-in's frames.
+/// The game's behaviour, on the example's scenes and the stand-in's frames.
 /// </summary>
-public class JobTests
+public class GameTests
 {
     private static string Scene => SceneManager.GetActiveScene().name;
     private static GameObject Player => GameObject.Find("Player");
@@ -63,7 +63,7 @@ public class JobTests
             useRandomPitch = true, pitchMin = pitchMin, pitchMax = pitchMax };
 
     [Fact]
-    public void Job01_15_CatPatrolsChasesAndAttacksWithTheMusicFollowing()
+    public void CatPatrolsChasesAndAttacksWithTheMusicFollowing()
     {
         StartMenu();
         Assert.Equal("Music Title", LoudMusic());
@@ -108,7 +108,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_OneMusicPlayerStaysThroughSceneLoads()
+    public void OneMusicPlayerStaysThroughSceneLoads()
     {
         StartMenu();
         AudioManager first = AudioManager.Instance;
@@ -123,7 +123,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_LoopsGoOnTheLoopSourceAndOneShotsOnTheUISource()
+    public void LoopsGoOnTheLoopSourceAndOneShotsOnTheUISource()
     {
         StartMenu();
         AudioManager manager = AudioManager.Instance;
@@ -148,7 +148,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_AnAudioObjectPlaysOneOfItsClipsWithinItsRanges()
+    public void AnAudioObjectPlaysOneOfItsClipsWithinItsRanges()
     {
         StartMenu();
         AudioObject sound = Sound(0.2f, 0.4f, 0.6f, 0.8f, "A", "B");
@@ -167,7 +167,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_CollisionSoundOnlyForMaskedLayersAfterTheSpawnCooldown()
+    public void CollisionSoundOnlyForMaskedLayersAfterTheSpawnCooldown()
     {
         Engine.Start(new[] { "Test" }, _ => { });
         GameObject toy = new GameObject("Toy");
@@ -192,7 +192,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_AllToysSafeWinsAndGameOverReloads()
+    public void AllToysSafeWinsAndGameOverReloads()
     {
         StartMain();
         GameObject firstPlayer = Player;
@@ -215,7 +215,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_MenuFadesIntoTheGameAndCreditsReturnToTheMenu()
+    public void MenuFadesIntoTheGameAndCreditsReturnToTheMenu()
     {
         StartMenu();
         LevelWarp menu = Object.FindObjectsOfType<LevelWarp>()[0];
@@ -241,7 +241,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_PlayerMovesAtItsSpeedAndIsKnockedAwayFromTheAttacker()
+    public void PlayerMovesAtItsSpeedAndIsKnockedAwayFromTheAttacker()
     {
         StartMain();
         Frames(10, 1f, 1f);
@@ -256,7 +256,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_PlayerWalksIdlesAndFacesTheLastHorizontalInput()
+    public void PlayerWalksIdlesAndFacesTheLastHorizontalInput()
     {
         StartMain();
         Animator animator = Player.GetComponent<Animator>();
@@ -274,7 +274,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_ToysFollowStaySafeAndLeaveTheListWhenDestroyed()
+    public void ToysFollowStaySafeAndLeaveTheListWhenDestroyed()
     {
         StartMain();
         Toy toy = GameObject.Find("Toy 1").GetComponent<Toy>();
@@ -298,7 +298,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_AFollowingToyHopsWithASoundEachHopAndRestsAfter()
+    public void AFollowingToyHopsWithASoundEachHopAndRestsAfter()
     {
         StartMain();
         GameObject toy = GameObject.Find("Toy 1");
@@ -317,7 +317,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_TheCatMeowsAfterTheCooldownThenWithJitter()
+    public void TheCatMeowsAfterTheCooldownThenWithJitter()
     {
         StartMain();
         AudioSource source = GameObject.Find("Cat").GetComponent<AudioSource>();
@@ -326,7 +326,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_AWarpPadSlidesThePlayerToItsNextSpot()
+    public void AWarpPadSlidesThePlayerToItsNextSpot()
     {
         StartMain();
         CharacterController controller = Player.GetComponent<CharacterController>();
@@ -342,7 +342,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_TheFollowKeyPicksTheToyUpAndPutsItDown()
+    public void TheFollowKeyPicksTheToyUpAndPutsItDown()
     {
         StartMain();
         Transform toy = GameObject.Find("FollowToy").transform;
@@ -365,7 +365,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_SafeZonesRegisterAndDeregister()
+    public void SafeZonesRegisterAndDeregister()
     {
         StartMain();
         Assert.Same(Object.FindObjectsOfType<SafeZone>()[0], Assert.Single(SafeZones._safeZonesInWorld));
